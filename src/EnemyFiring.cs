@@ -19,6 +19,7 @@ public class EnemyFiring : MonoBehaviour {
 	void Start () {
 		prefab_timer = GameObject.FindGameObjectWithTag("fireTimer");
 		enemyFireTime = CreateTimer(StartBeginTime);
+		enemyFireTime.StartTimer();
 		FiringTime = CreateTimer(FireTimeDelay);
 		enemyScript = transform.GetComponent<Enemy>();
 	}
