@@ -23,9 +23,8 @@ public class DeerMovementScript : MonoBehaviour {
 			Transform deer = deers[i];
 			deer.GetChild(0).animation.Stop();
 			Vector3 pos = movePos[i];
-			// Distance is measured from this object, not from the deer, so travel time at speed 2
-			// is an estimate. Example: 20 units gives 10 seconds.
-			float distance = Vector3.Distance(this.transform.position, pos);
+			// Travel time at speed 2. Example: 20 units gives 10 seconds.
+			float distance = Vector3.Distance(deer.position, pos);
 			float speed = 2;
 			float moveTime = distance / speed;
 			iTween.MoveTo(deer.gameObject, iTween.Hash("position", pos, "time", moveTime, "easetype", iTween.EaseType.linear));
@@ -49,7 +48,7 @@ public class DeerMovementScript : MonoBehaviour {
 			// Enemy.tag is an int index into fleePoint, so every tagged deer needs a matching
 			// entry.
 			Vector3 pos = fleePoint[deer.GetComponent<Enemy>().tag].position;
-			float distance = Vector3.Distance(this.transform.position, pos);
+			float distance = Vector3.Distance(deer.transform.position, pos);
 			float speed = 10;
 			float moveTime = distance / speed;
 			// gameOver is called by iTween on the deer's own object, not on this script.

@@ -294,7 +294,7 @@ public class Tests {
 		DeerMovementScript herd = GameObject.Find("Herd").GetComponent<DeerMovementScript>();
 		Enemy deer = Get("Deer0");
 		Assert.False(Clips(deer).isPlaying);
-		// Herd at the origin: 28.28 units at 2 a second.
+		// From its first path point: 28.28 units at 2 a second.
 		Frames(7.07f);
 		Near((deer.paths[0] + herd.movePos[0]) / 2, deer.transform.position);
 		Frames(7.1f);
@@ -305,8 +305,8 @@ public class Tests {
 		Assert.False(herd.doAlert);
 		Frames(2.9f);
 		Near(herd.movePos[0], deer.transform.position);
-		// 72.1 units at 10 a second, after 3 seconds.
-		Frames(0.1f + 3.6f);
+		// 44.7 units at 10 a second, after 3 seconds.
+		Frames(0.1f + 2.24f);
 		Near((herd.movePos[0] + herd.fleePoint[0].position) / 2, deer.transform.position, 0.3f);
 		Frames(4);
 		Near(herd.fleePoint[0].position, deer.transform.position);
