@@ -399,7 +399,7 @@ public class Enemy : MonoBehaviour {
 		else
 		{
 			Animation enemyAnimation = transform.GetChild(0).animation;
-			if(enemyType == EnemyType.EnemyStanding && animationName != "death")
+			if(enemyType == EnemyType.EnemyStanding && !animationName.StartsWith("Death"))
 			{
 				foreach (AnimationState state in enemyAnimation) 
 				{
@@ -414,6 +414,14 @@ public class Enemy : MonoBehaviour {
 			GameObject currDeer = transform.GetChild(0).gameObject;
 			currDeer.transform.position = new Vector3(deadEnemyPos.x, deadEnemyPos.y, deadEnemyPos.z);
 		}
+	}
+	
+	// The cloned timers are scene objects of their own, so they go with the enemy.
+	void OnDestroy()
+	{
+		Destroy(zombieFireEffect.gameObject);
+		Destroy(zombieOnPath.gameObject);
+		Destroy(timer.gameObject);
 	}
 	
 	public static void resumeAnimations()
