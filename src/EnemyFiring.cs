@@ -80,6 +80,13 @@ public class EnemyFiring : MonoBehaviour {
 		}
 	}
 	
+	// The cloned timers are scene objects of their own, so they go with the enemy.
+	void OnDestroy()
+	{
+		Destroy(enemyFireTime.gameObject);
+		Destroy(FiringTime.gameObject);
+	}
+	
 	private Timer CreateTimer(float delay_)
 	{
 		// Timers are cloned from a scene object tagged fireTimer.

@@ -110,11 +110,12 @@ namespace UnityEngine {
 			return clone;
 		}
 
-		// The object and its children leave the scene at the end of the frame.
+		// The object and its children leave the scene at the end of the frame; their started scripts get OnDestroy.
 		public static void Destroy(Object obj, float t = 0)
 		{
 			if (obj is GameObject g) {
 				g.destroyed = true;
+				foreach (MonoBehaviour script in g.components.OfType<MonoBehaviour>().Where(s => s.started)) PlayerLoop.Call(script, "OnDestroy", null);
 				foreach (Transform child in g.transform.children) Destroy(child.gameObject);
 			}
 		}
