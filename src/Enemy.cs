@@ -543,10 +543,10 @@ public class Enemy : MonoBehaviour {
 	}
 	
 	private Timer CreateTimer(int delay_){
-        GameObject t1 = (GameObject) Instantiate(timerPrefab, Vector3.zero, Quaternion.identity);
-        Timer prefab_t1_script = (Timer) t1.GetComponent("Timer");
-        prefab_t1_script.SetTimeDuration(delay_);
-        return prefab_t1_script;
+        GameObject timerObject = (GameObject) Instantiate(timerPrefab, Vector3.zero, Quaternion.identity);
+        Timer timerScript = (Timer) timerObject.GetComponent("Timer");
+        timerScript.SetTimeDuration(delay_);
+        return timerScript;
     }
 	
 	private Vector3 targetPosition;

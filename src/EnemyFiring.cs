@@ -90,9 +90,9 @@ public class EnemyFiring : MonoBehaviour {
 	private Timer CreateTimer(float delay_)
 	{
 		// Timers are cloned from a scene object tagged fireTimer.
-		GameObject t1 = (GameObject)Instantiate(prefab_timer, Vector3.zero, Quaternion.identity);
-        Timer prefab_t1_script = (Timer)t1.GetComponent("Timer");
-        prefab_t1_script.SetTimeDuration(delay_);
-        return prefab_t1_script;
+		GameObject timerObject = (GameObject)Instantiate(prefab_timer, Vector3.zero, Quaternion.identity);
+        Timer timerScript = (Timer)timerObject.GetComponent("Timer");
+        timerScript.SetTimeDuration(delay_);
+        return timerScript;
 	}
 }
