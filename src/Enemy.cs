@@ -89,7 +89,7 @@ public class Enemy : MonoBehaviour {
 		timerPrefab = GameObject.FindGameObjectWithTag("Timer");
 		// The FPS script sits on the object named after the selected weapon; that object must
 		// exist when an enemy starts.
-		weapon = GameObject.Find(GameConstants.SelectedWeaponName + "");
+		weapon = GameObject.Find(GameConstants.SelectedWeaponName);
 		player = weapon.GetComponent<FPS>();
 		
 		// Timer instances are cloned from a scene object tagged Timer, so that object must exist
@@ -159,7 +159,6 @@ public class Enemy : MonoBehaviour {
 				PlayerPrefs.SetInt("TotalKills",GameConstants.totalKills);
 				PlayerPrefs.Save();
 				player.SetTotalKills(GameConstants.totalKills);
-				int len = rigidbodies.Length;
 				
 				if(animationName == "Run Loop" || animationName == "Jump")
 				{
@@ -167,7 +166,7 @@ public class Enemy : MonoBehaviour {
 					GameConstants.isSlowMotionBullet = false;
 					transform.GetChild(0).animation.Stop();
 					// Mirrors the model on X so the run death plays facing the other way.
-					transform.GetChild(0).localScale = new Vector3(-(transform.GetChild(0).transform.localScale.x),transform.GetChild(0).transform.localScale.y, transform.GetChild(0).transform.localScale.z);
+					transform.GetChild(0).localScale = new Vector3(-(transform.GetChild(0).localScale.x),transform.GetChild(0).localScale.y, transform.GetChild(0).localScale.z);
 					transform.GetChild(0).animation.Play("run_death");
 					animationName = "run_death";
 					Debug.Log("Animation Name1" + transform.GetChild(0).animation.clip.name);
@@ -320,7 +319,6 @@ public class Enemy : MonoBehaviour {
 				}
 				if(isReachedOnPathEnd)
 				{
-					Vector3 targetDir = transform.position;
 					transform.LookAt(new Vector3(target_fps.position.x + 1, target_fps.position.y - 2, target_fps.position.z));
 					// The stop range is rerolled each frame between 3 and 5 units.
 					if(Vector3.Distance(target_fps.position, transform.position) <= UnityEngine.Random.Range(3,5))
@@ -412,7 +410,7 @@ public class Enemy : MonoBehaviour {
 		if (isBulletHit && enemyType == EnemyType.EnemyStanding) 
 		{
 			GameObject currDeer = transform.GetChild(0).gameObject;
-			currDeer.transform.position = new Vector3(deadEnemyPos.x, deadEnemyPos.y, deadEnemyPos.z);
+			currDeer.transform.position = deadEnemyPos;
 		}
 	}
 	

@@ -65,7 +65,7 @@ public class EnemyFiring : MonoBehaviour {
 				selectedBullet = Random.Range(0, 10);
 				if(selectedBullet > 4)
 				{
-					healthDec = GameObject.Find(GameConstants.SelectedWeaponName).gameObject.GetComponent<FPS>();
+					healthDec = GameObject.Find(GameConstants.SelectedWeaponName).GetComponent<FPS>();
 					healthDec.DoDamage();
 				}
 				enemyFireTime.StartTimer();
